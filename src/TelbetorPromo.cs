@@ -65,6 +65,11 @@ public class TelbetorPromo
 
     public static void Create()
     {
+        if (_promoReceiver == null)
+        {
+            _promoReceiver = new GameObject(PROMO_RECEIVER_NAME, typeof(TelbetorPromoReceiver));
+            UnityEngine.Object.DontDestroyOnLoad(_promoReceiver);
+        }
     }
 
     public static void Remove()

@@ -45,7 +45,7 @@ namespace LANNETRA
 		/// Starts fully opaque, fades to clear, then deactivates the object before calling
 		/// onComplete.
 		/// </summary>
-		public void FadeOut(Action onComplete)
+		public void FadeOut(Action onComplete = null)
 		{
 			if (fadeOverlay == null)
 			{
