@@ -8,7 +8,7 @@ namespace DG.Tweening
 {
     public abstract class ABSAnimationComponent : MonoBehaviour
     {
-        internal Tween tween;
+        [System.NonSerialized] internal Tween tween;
 
         public void DOKill()
         {
