@@ -57,6 +57,12 @@ namespace UnityEngine
             callback(scores.Where(s => s.leaderboardID == board).OrderByDescending(s => s.value).ToArray<IScore>());
         }
 
+        // For tests: the leaderboard as a new install finds it.
+        internal static void ClearScores()
+        {
+            scores.Clear();
+        }
+
         public static void ShowLeaderboardUI()
         {
             Debug.Log("[Leaderboard] " + (scores.Count == 0 ? "no scores" : string.Join(", ",
