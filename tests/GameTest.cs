@@ -29,9 +29,13 @@ public abstract class GameTest : IDisposable
 
     protected static MenuState State => MainMenuController.MenuState;
 
-    // A new run of the app: what the last one saved stays.
+    // A new run of the app: what it kept in memory starts over, what it saved stays.
     protected static void Restart()
     {
+        foreach (string record in new[] { "LastUserDistance", "CurrentGlobalRecord" })
+        {
+            typeof(SocialService).GetProperty(record).SetValue(null, 0);
+        }
         Engine.Reset();
         DOTween.KillAll();
         Player.Boot();

@@ -1,12 +1,13 @@
 namespace LANNETRA
 {
 	using System;
+	using System.Linq;
 
 	/// <summary>
 	/// Picks the bonus the debriefing offers, at most one a round, when the round ends. Rounds
 	/// take turns: the free gift, then the rewarded ad, then the lottery, and round again. The ad's
 	/// turn offers nothing when no ad is ready, the lottery's when the player cannot pay for it or
-	/// every ball is already owned.
+	/// no ball is left to win.
 	/// </summary>
 	public static class BonusButtonService
 	{
@@ -30,7 +31,8 @@ namespace LANNETRA
 			int turn = round++ % 3;
 			IsGiftRun = turn == 0;
 			IsAdRun = turn == 1 && AdService.IsIncentivizedAdReady;
-			IsLotteryRun = turn == 2 && GameManager.Instance.CanBuyItemForGems(LotteryCost) && StoreItemElement.UnlockableItemCount > 0;
+			IsLotteryRun = turn == 2 && GameManager.Instance.CanBuyItemForGems(LotteryCost)
+				&& StoreItemElement.UnlockableItems.Any(item => !item.ExcludeFromLottery);
 		}
 
 		/// <summary>

@@ -77,9 +77,13 @@ namespace UnityEngine
         // Destroys every object, kept ones too, so a test can start from nothing.
         public static void Reset()
         {
-            foreach (GameObject go in roots.ToArray())
+            // What an OnDestroy creates (a singleton asked for again) goes in a later pass.
+            for (int pass = 0; pass < 10 && roots.Count > 0; pass++)
             {
-                DestroyNow(go);
+                foreach (GameObject go in roots.ToArray())
+                {
+                    DestroyNow(go);
+                }
             }
             roots.Clear();
             pendingDestroy.Clear();
