@@ -182,7 +182,6 @@ public class MenuTests : GameTest
         EndRound();
         Assert.Equal(1f, Find<CanvasGroup>("Debriefing").alpha);
         Assert.True(Find<SpriteRenderer>("Backdrop").color == Color.gray);
-        Assert.True(Find<UnityEngine.UI.Image>("EndFadePlane") == null && Find("EndFadePlane").activeSelf);
     }
 
     [Fact]

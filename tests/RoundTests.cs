@@ -112,7 +112,7 @@ public class RoundTests : GameTest
         Assert.True(GameManager.Instance.NewRecord);
         Assert.Equal(distance + " M", Find<Text>("NewRecordDistance").text);
         Assert.Null(Find("EndText"));
-        Assert.Equal(1f, Find<CanvasGroup>("EndFadePlane").alpha);
+        Assert.Equal(80f / 255f, Find<CanvasGroup>("EndFadePlane").alpha, 3);
         Assert.All(new[] { "RetryButton", "ShareButton", "FacebookButton", "RankButton", "RateButton", "GoToStartButton" },
             name => Assert.True(Visible(name), name));
         Assert.True(new[] { "BonusAdButton", "BonusLotteryButton", "FreeGiftButton" }.Count(Visible) <= 1);
@@ -184,6 +184,7 @@ public class RoundTests : GameTest
         Assert.Equal(Vector3.zero, Ball.transform.position);
         Assert.False(GameTimer.Instance.TimerStarted);
         Assert.Equal(54, GameTimer.Instance.RemainingTime);
+        Assert.Equal("BEST: <b>" + SocialService.CurrentUserRecord + " M</b>", Find<TMPro.TextMeshProUGUI>("BestText").text);
     }
 
     [Fact]

@@ -44,8 +44,7 @@ namespace LANNETRA
 			if (menuState == MenuState.Debriefing)
 			{
 				gameObject.SetActive(true);
-				// The fade goes to full opacity.
-				canvasGroup.DOFade(1f, fadeInTime);
+				canvasGroup.DOFade(targetTransparencyFloat, fadeInTime);
 			}
 		}
 
