@@ -125,8 +125,8 @@ public static class Player
         {
             foreach (string message in new[] { "OnCollisionEnter2D", "OnCollisionExit2D" })
             {
-                target.SendMessage(message, new Collision2D(ballCollider, other), SendMessageOptions.DontRequireReceiver);
-                ball.SendMessage(message, new Collision2D(other, ballCollider), SendMessageOptions.DontRequireReceiver);
+                target.SendMessage(message, new Collision2D(ballCollider), SendMessageOptions.DontRequireReceiver);
+                ball.SendMessage(message, new Collision2D(other), SendMessageOptions.DontRequireReceiver);
             }
         }
         Collider other3D = target.GetComponent<Collider>();

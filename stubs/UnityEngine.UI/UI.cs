@@ -41,11 +41,6 @@ namespace UnityEngine.Events
             listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            listeners.Remove(call);
-        }
-
         // Like Unity, a listener that throws is logged and the others still run.
         public void Invoke()
         {

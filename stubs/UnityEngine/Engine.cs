@@ -419,7 +419,7 @@ namespace UnityEngine
             return coroutine;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner)
+        private static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine coroutine in coroutines.Where(c => c.owner == (object)owner).ToArray())
             {
@@ -508,7 +508,7 @@ namespace UnityEngine
 
         private static GameObject CopyTree(GameObject source, Dictionary<Object, Object> map)
         {
-            var copy = new GameObject(source.name) { tag = source.tag, layer = source.layer };
+            var copy = new GameObject(source.name) { tag = source.tag };
             copy.SetActive(source.activeSelf);
             map[source] = copy;
             foreach (Component component in source.components)

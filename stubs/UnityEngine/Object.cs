@@ -141,16 +141,9 @@ namespace UnityEngine
 
         public string tag { get; set; } = "Untagged";
 
-        public int layer { get; set; }
-
         public Transform transform
         {
             get { return transformRef; }
-        }
-
-        public GameObject gameObject
-        {
-            get { return this; }
         }
 
         public bool activeSelf
@@ -176,11 +169,6 @@ namespace UnityEngine
             bool was = activeInHierarchy;
             active = value;
             Engine.ActiveChanged(this, was);
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return this.tag == tag;
         }
 
         public T AddComponent<T>() where T : Component
@@ -390,11 +378,6 @@ namespace UnityEngine
                     Engine.EnabledChanged(this);
                 }
             }
-        }
-
-        public bool isActiveAndEnabled
-        {
-            get { return enabledValue && gameObject.activeInHierarchy; }
         }
     }
 }

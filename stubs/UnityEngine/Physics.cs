@@ -79,26 +79,17 @@ namespace UnityEngine
 
     public sealed class CircleCollider2D : Collider2D
     {
-        public float radius { get; set; } = 0.5f;
     }
 
     public class Collision2D
     {
-        // Made by the host when it delivers a collision: the collider met, and this object's own.
-        public Collision2D(Collider2D collider, Collider2D otherCollider)
+        // Made by the host when it delivers a collision, with the collider met.
+        public Collision2D(Collider2D collider)
         {
             this.collider = collider;
-            this.otherCollider = otherCollider;
         }
 
         public Collider2D collider { get; }
-
-        public Collider2D otherCollider { get; }
-
-        public GameObject gameObject
-        {
-            get { return collider.gameObject; }
-        }
     }
 
     public class Collider : Component
@@ -116,10 +107,5 @@ namespace UnityEngine
         }
 
         public Collider collider { get; }
-
-        public GameObject gameObject
-        {
-            get { return collider.gameObject; }
-        }
     }
 }

@@ -54,11 +54,6 @@ namespace UnityEngine
             generator = new System.Random(seed);
         }
 
-        public static float value
-        {
-            get { return (float)generator.NextDouble(); }
-        }
-
         // The maximum is exclusive, unless it equals the minimum.
         public static int Range(int min, int max)
         {
@@ -75,7 +70,6 @@ namespace UnityEngine
     public enum LogType
     {
         Error,
-        Assert,
         Warning,
         Log,
         Exception
@@ -129,14 +123,9 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
         IPhonePlayer = 8,
         Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16
+        LinuxPlayer = 13
     }
 
     public static class Application
@@ -166,30 +155,19 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; private set; } = 1080;
+        public static int width { get; } = 1080;
 
-        public static int height { get; private set; } = 1920;
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            Screen.width = width;
-            Screen.height = height;
-        }
+        public static int height { get; } = 1920;
     }
 
     public enum TouchPhase
     {
         Began,
-        Moved,
-        Stationary,
-        Ended,
-        Canceled
+        Ended
     }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
-
         public Vector2 position { get; set; }
 
         public TouchPhase phase { get; set; }
@@ -213,7 +191,7 @@ namespace UnityEngine
 
         public static void QueueTouch(Vector2 position)
         {
-            queued.Add(new Touch { fingerId = queued.Count, position = position, phase = TouchPhase.Began });
+            queued.Add(new Touch { position = position, phase = TouchPhase.Began });
         }
 
         internal static void BeginFrame()
@@ -251,11 +229,6 @@ namespace UnityEngine
             return values.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.Number ? v.GetInt32() : defaultValue;
         }
 
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return values.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : defaultValue;
-        }
-
         // Unity hands back an empty string, never null, for a missing key with a null default.
         public static string GetString(string key, string defaultValue = "")
         {
@@ -267,19 +240,9 @@ namespace UnityEngine
             Set(key, value);
         }
 
-        public static void SetFloat(string key, float value)
-        {
-            Set(key, value);
-        }
-
         public static void SetString(string key, string value)
         {
             Set(key, value);
-        }
-
-        public static bool HasKey(string key)
-        {
-            return values.ContainsKey(key);
         }
 
         public static void DeleteAll()

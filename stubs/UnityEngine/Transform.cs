@@ -22,11 +22,6 @@ namespace UnityEngine
             set { SetParent(value); }
         }
 
-        public Transform root
-        {
-            get { return parentRef == null ? this : parentRef.root; }
-        }
-
         public int childCount
         {
             get { return children.Count; }
@@ -64,31 +59,10 @@ namespace UnityEngine
             set { rotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return localRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
-        }
-
         // Like Unity's, only an approximation when a parent is rotated and scaled unevenly.
         public Vector3 lossyScale
         {
             get { return parentRef == null ? localScale : Vector3.Scale(parentRef.lossyScale, localScale); }
-        }
-
-        public Vector3 forward
-        {
-            get { return rotation * Vector3.forward; }
-        }
-
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
-        }
-
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
         }
 
         public void SetParent(Transform parent)
@@ -159,11 +133,6 @@ namespace UnityEngine
         public Transform FindChild(string name)
         {
             return Find(name);
-        }
-
-        public bool IsChildOf(Transform parent)
-        {
-            return this == parent || (parentRef != null && parentRef.IsChildOf(parent));
         }
 
         public void LookAt(Transform target)
