@@ -70,6 +70,7 @@ public class ShopTests : GameTest
         SetGems(250);
         OpenShop();
         Assert.True(Visible("ShopLotteryButton"));
+        Assert.Contains(Find<Image>("ShopLotteryButton").sprite.name, new[] { "fire ball", "ice ball" });
         Assert.Null(Find("ShopAdButton"));
 
         Assert.True(Player.Click("ShopLotteryButton"));
