@@ -143,9 +143,9 @@ public static class Player
     public static string Show()
     {
         MagnetBallController ball = MagnetBallController.Instance;
-        string text = string.Format(CultureInfo.InvariantCulture, "state {0} | gems {1} | distance {2} m | time {3} | ball {4}\n",
+        string text = string.Format(CultureInfo.InvariantCulture, "state {0} | gems {1} | distance {2} m | time {3} | ball {4} | camera {5}\n",
             MainMenuController.MenuState, GameManager.Instance.GemCount, ball == null ? 0 : ball.DistanceInLevel,
-            GameTimer.Instance.RemainingTime, ball == null ? "none" : ball.transform.position.ToString());
+            GameTimer.Instance.RemainingTime, ball == null ? "none" : ball.transform.position.ToString(), Camera.main.transform.position);
         TextMeshPro countdown = UnityEngine.Object.FindObjectOfType<TextMeshPro>();
         if (countdown != null && countdown.enabled && countdown.GetComponent<MeshRenderer>().enabled && countdown.text.Length > 0)
         {
