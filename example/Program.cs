@@ -15,7 +15,7 @@ public static class Program
     {
         PlayerPrefs.FilePath = args.Length > 0 ? args[0] : "lannetra.prefs";
         Player.Boot();
-        Console.WriteLine("Commands: wait SECONDS | touch X Y | click NAME | scroll PIXELS | hit NAME | show | quit");
+        Console.WriteLine(Player.Usage);
         string line;
         while ((line = Console.ReadLine()) != null && Player.Run(line))
         {
@@ -29,13 +29,29 @@ public static class Player
 {
     public const float FrameTime = 1f / 60f;
 
+    public const string Usage = "Commands: wait SECONDS | touch X Y | click NAME | scroll PIXELS | hit NAME | show | quit";
+
     public static void Boot()
     {
         Engine.LoadScene(GameScene.Build);
         Wait(1f);
     }
 
+    // A mistyped command prints the usage line, and the next one is read.
     public static bool Run(string line)
+    {
+        try
+        {
+            return Command(line);
+        }
+        catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
+        {
+            Console.WriteLine(Usage);
+            return true;
+        }
+    }
+
+    private static bool Command(string line)
     {
         string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
         string argument = words.Length > 1 ? words[1].Trim() : string.Empty;
@@ -105,17 +121,18 @@ public static class Player
     }
 
     // Delivers what the physics engine would when the ball meets the object: the trigger
-    // messages, or a collision's enter and exit.
+    // messages, or a collision's enter and exit; a disabled collider is met by nothing.
     public static bool Hit(string name)
     {
         GameObject target = Find(name);
         MagnetBallController ball = MagnetBallController.Instance;
-        if (target == null || ball == null)
+        Collider2D other = target == null ? null : target.GetComponent<Collider2D>();
+        Collider other3D = target == null ? null : target.GetComponent<Collider>();
+        if (target == null || ball == null || (other != null && !other.enabled) || (other3D != null && !other3D.enabled))
         {
             return false;
         }
         Collider2D ballCollider = ball.GetComponent<Collider2D>();
-        Collider2D other = target.GetComponent<Collider2D>();
         if (other != null && other.isTrigger)
         {
             target.SendMessage("OnTriggerEnter2D", ballCollider, SendMessageOptions.DontRequireReceiver);
@@ -129,7 +146,6 @@ public static class Player
                 ball.SendMessage(message, new Collision2D(other), SendMessageOptions.DontRequireReceiver);
             }
         }
-        Collider other3D = target.GetComponent<Collider>();
         if (other3D != null)
         {
             Collider ball3D = ball.GetComponent<Collider>();

@@ -83,6 +83,15 @@ public class CoreTests : GameTest
     }
 
     [Fact]
+    public void AClickedButtonAndAWallTheBallMeetsPlayTheirSounds()
+    {
+        Assert.True(Player.Click("RankButton"));
+        Assert.True(Player.Hit("WallLeft"));
+
+        Assert.Equal(new[] { "[Sound] click", "[Sound] bounce" }, Log.FindAll(line => line.StartsWith("[Sound]")));
+    }
+
+    [Fact]
     public void TouchesPullOnlyOnTheStartScreenAndInPlayAndAWaitWithoutOneOffersRetry()
     {
         Player.Click("ShopButton");

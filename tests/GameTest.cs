@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using DG.Tweening;
 using LANNETRA;
 using UnityEngine;
@@ -36,12 +37,24 @@ public abstract class GameTest : IDisposable
         {
             typeof(SocialService).GetProperty(record).SetValue(null, 0);
         }
+        typeof(BonusButtonService).GetField("round", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
+        typeof(TelbetorPromo).GetField("showCount", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
         Engine.Reset();
         DOTween.KillAll();
         Player.Boot();
     }
 
     protected static void Wait(float seconds) => Player.Wait(seconds);
+
+    // Runs frames until the condition holds; a minute of frames without it fails the test.
+    protected static void WaitUntil(Func<bool> condition)
+    {
+        for (int frame = 0; !condition(); frame++)
+        {
+            Assert.True(frame < 3600, "the wait never ended");
+            Engine.Frame(Player.FrameTime);
+        }
+    }
 
     protected static GameObject Find(string name) => Player.Find(name);
 

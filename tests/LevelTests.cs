@@ -105,7 +105,7 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void ABallLeavingACollisionBouncesItsTrailAndSounds()
+    public void ABallLeavingACollisionReportsWhereItLeft()
     {
         StartRound();
         Vector3 left = Vector3.zero;
@@ -114,7 +114,6 @@ public class LevelTests : GameTest
         Assert.True(Player.Hit("WallLeft"));
 
         Assert.Equal(Ball.transform.position, left, new Vector3Comparer());
-        Assert.Contains("[Sound] bounce", Log);
     }
 
     private sealed class Vector3Comparer : System.Collections.Generic.IEqualityComparer<Vector3>

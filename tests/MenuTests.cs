@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using LANNETRA;
 using UnityEngine;
 using Xunit;
@@ -25,7 +24,7 @@ public class MenuTests : GameTest
         Application.logMessageReceived -= capture;
         Assert.True(hiddenForCapture);
         Assert.True(share.activeSelf && gems.activeSelf);
-        Assert.Contains("[Share] screenshot with \"I achieved a record distance of " + SocialService.CurrentUserRecord + "m in LANNETRA\"", Log);
+        Assert.Contains("[Share] screenshot with \"I achieved a record distance of " + SocialService.CurrentUserRecord + "m in the game\"", Log);
 
         Player.Click("RetryButton");
         Wait(1f);
@@ -33,7 +32,7 @@ public class MenuTests : GameTest
         GameManager.Instance.ReportGameOver();
         Wait(2.5f);
         Player.Click("ShareButton");
-        Assert.Contains("[Share] screenshot with \"I achieved a distance of " + SocialService.LastUserDistance + "m in LANNETRA\"", Log);
+        Assert.Contains("[Share] screenshot with \"I achieved a distance of " + SocialService.LastUserDistance + "m in the game\"", Log);
     }
 
     [Fact]
@@ -125,7 +124,6 @@ public class MenuTests : GameTest
     [Fact]
     public void ThePromoIsRequestedOnceARunAndItsReceiverRelaysTheNativeMessages()
     {
-        typeof(TelbetorPromo).GetField("showCount", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
         int loaded = 0, closed = 0;
         Action<bool> onLoad = video => loaded++, onClose = video => closed++;
         TelbetorPromo.InterstitialDidLoad += onLoad;

@@ -66,10 +66,7 @@ public class RoundTests : GameTest
     {
         StartRound();
         var countdown = Object.FindObjectOfType<TextMeshPro>();
-        while (GameTimer.Instance.RemainingTime > 5)
-        {
-            Engine.Frame(Player.FrameTime);
-        }
+        WaitUntil(() => GameTimer.Instance.RemainingTime <= 5);
         Wait(0.2f);
         Assert.Equal("5", countdown.text);
         Assert.True(countdown.faceColor == new Color(1f, 0.211f, 0.5f, 0.784f));
@@ -77,16 +74,10 @@ public class RoundTests : GameTest
         Wait(0.5f);
         Assert.True(countdown.faceColor == Color.white);
 
-        while (GameTimer.Instance.RemainingTime > 1)
-        {
-            Engine.Frame(Player.FrameTime);
-        }
+        WaitUntil(() => GameTimer.Instance.RemainingTime <= 1);
         // A pull keeps the ball moving, so it does not end the round by standing still.
         Player.Touch(540f, 1900f);
-        while (GameTimer.Instance.RemainingTime > 0)
-        {
-            Engine.Frame(Player.FrameTime);
-        }
+        WaitUntil(() => GameTimer.Instance.RemainingTime <= 0);
         Assert.Equal("0", countdown.text);
         Wait(0.9f);
         Assert.Equal(MenuState.Gameplay, State);
@@ -115,7 +106,9 @@ public class RoundTests : GameTest
         Assert.Equal(80f / 255f, Find<CanvasGroup>("EndFadePlane").alpha, 3);
         Assert.All(new[] { "RetryButton", "ShareButton", "FacebookButton", "RankButton", "RateButton", "GoToStartButton" },
             name => Assert.True(Visible(name), name));
-        Assert.True(new[] { "BonusAdButton", "BonusLotteryButton", "FreeGiftButton" }.Count(Visible) <= 1);
+        Assert.True(Visible("FreeGiftButton"));
+        Assert.Null(Find("BonusAdButton"));
+        Assert.Null(Find("BonusLotteryButton"));
     }
 
     [Fact]
@@ -143,10 +136,7 @@ public class RoundTests : GameTest
     public void TheClassicBallEndsTheRoundWhenItStandsStillAtTheEnd()
     {
         StartRound();
-        while (GameTimer.Instance.RemainingTime > 0)
-        {
-            Engine.Frame(Player.FrameTime);
-        }
+        WaitUntil(() => GameTimer.Instance.RemainingTime <= 0);
         Wait(0.1f);
 
         Assert.Equal(MenuState.Debriefing, State);
@@ -161,10 +151,7 @@ public class RoundTests : GameTest
         Assert.False(Ball.ReportGameOverOnStop);
         StartRound();
         Player.Touch(540f, 1900f);
-        while (GameTimer.Instance.RemainingTime > 0)
-        {
-            Engine.Frame(Player.FrameTime);
-        }
+        WaitUntil(() => GameTimer.Instance.RemainingTime <= 0);
 
         Assert.Equal(MenuState.Debriefing, State);
     }
@@ -185,6 +172,25 @@ public class RoundTests : GameTest
         Assert.False(GameTimer.Instance.TimerStarted);
         Assert.Equal(54, GameTimer.Instance.RemainingTime);
         Assert.Equal("BEST: <b>" + SocialService.CurrentUserRecord + " M</b>", Find<TMPro.TextMeshProUGUI>("BestText").text);
+    }
+
+    [Fact]
+    public void GoingToStartFromTheEndScreenGivesAFreshLevelWhereATouchStartsARound()
+    {
+        LevelRoot level = LevelRoot.Instance;
+        StartRound();
+        Player.Hit("Spikes");
+        Wait(2.5f);
+
+        Assert.True(Player.Click("GoToStartButton"));
+        Wait(1f);
+
+        Assert.Equal(MenuState.Start, State);
+        Assert.NotSame(level, LevelRoot.Instance);
+        Assert.Equal("BEST: <b>" + SocialService.CurrentUserRecord + " M</b>", Find<TextMeshProUGUI>("BestText").text);
+        StartRound();
+        Assert.Equal(MenuState.Gameplay, State);
+        Assert.True(Ball.transform.position.y > 0f);
     }
 
     [Fact]

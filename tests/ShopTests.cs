@@ -4,6 +4,7 @@ using System.Linq;
 using LANNETRA;
 using UnityEngine;
 using UnityEngine.UI;
+using Welsaro.Core;
 using Xunit;
 
 // The shop and the debriefing's bonuses: skins, lottery, rewarded ads, the free gift and billing.
@@ -37,8 +38,10 @@ public class ShopTests : GameTest
     public void TheShopCentresAnItemAndPlayEquipsAnOwnedOneForThisRunAndTheNext()
     {
         PlayerPrefs.SetInt("com.mivelia.lannetra.ball.ice", 1);
+        var posts = new List<MenuState>();
+        NotificationManager.AddListener(Notifications.MainMenuStateChangedEvent, state => posts.Add((MenuState)(int)state));
         OpenShop();
-        Assert.Equal(MenuState.Shop, State);
+        Assert.Equal(new[] { MenuState.Shop }, posts);
         Assert.Equal(1f, Find<CanvasGroup>("ShopScreen").alpha);
         Assert.True(Visible("Title classic") && Visible("PlayButton"));
 
@@ -85,6 +88,21 @@ public class ShopTests : GameTest
     }
 
     [Fact]
+    public void ALotteryWithNoBallLeftToWinKeepsTheGems()
+    {
+        foreach (StoreItemElement item in StoreItemElement.UnlockableItems.Where(item => !item.ExcludeFromLottery).ToArray())
+        {
+            item.UnlockItem();
+        }
+        SetGems(350);
+        OpenShop();
+
+        Assert.True(Player.Click("ShopLotteryButton"));
+
+        Assert.Equal(350, GameManager.Instance.GemCount);
+    }
+
+    [Fact]
     public void WithTooFewGemsTheLotteryBuysNothing()
     {
         SetGems(100);
@@ -113,15 +131,27 @@ public class ShopTests : GameTest
     }
 
     [Fact]
+    public void AnAdThatLeavesTheGemsBelowTheLotterysPriceBringsNoLotteryButton()
+    {
+        OpenShop();
+        Assert.True(Player.Click("ShopAdButton"));
+        Wait(1f);
+
+        Assert.Equal(20, GameManager.Instance.GemCount);
+        Assert.Null(Find("ShopLotteryButton"));
+    }
+
+    [Fact]
     public void ARewardedAdWatchedToTheEndGivesGemsAndTheLotteryButtonReturns()
     {
+        SetGems(80);
         OpenShop();
         Assert.Equal("+ 20", Find<Text>("ShopAdReward").text);
 
         Assert.True(Player.Click("ShopAdButton"));
         Wait(1f);
 
-        Assert.Equal(20, GameManager.Instance.GemCount);
+        Assert.Equal(100, GameManager.Instance.GemCount);
         Assert.Contains("[Sound] bonus", Log);
         Assert.Contains("[Analytics] gems adGems=20", Log);
         Assert.Null(Find("ShopAdButton"));
@@ -131,7 +161,7 @@ public class ShopTests : GameTest
         EndRoundsUntil(() => BonusButtonService.IsAdRun);
         Assert.True(Visible("BonusAdButton"));
         Assert.True(Player.Click("BonusAdButton"));
-        Assert.Equal(40, GameManager.Instance.GemCount);
+        Assert.Equal(120, GameManager.Instance.GemCount);
         Assert.Null(Find("BonusAdButton"));
     }
 
@@ -181,7 +211,6 @@ public class ShopTests : GameTest
         OpenShop();
         Assert.Null(Find("RemoveAdsButton"));
         Assert.Null(Find("RestoreButton"));
-        typeof(TelbetorPromo).GetField("showCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);
         Player.Click("ShopBackButton");
         StartRound();
         EndRound();

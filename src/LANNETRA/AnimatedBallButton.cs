@@ -25,7 +25,6 @@ namespace LANNETRA
 			base.Start();
 
 			this.ballImage = this.GetComponent<Image>();
-			this.Button.onClick.AddListener(this.OnClicked);
 		}
 
 		protected abstract void OnClicked();

@@ -31,19 +31,25 @@ namespace LANNETRA
 			int turn = round++ % 3;
 			IsGiftRun = turn == 0;
 			IsAdRun = turn == 1 && AdService.IsIncentivizedAdReady;
-			IsLotteryRun = turn == 2 && GameManager.Instance.CanBuyItemForGems(LotteryCost)
-				&& StoreItemElement.UnlockableItems.Any(item => !item.ExcludeFromLottery);
+			IsLotteryRun = turn == 2 && CanRunLottery();
 		}
 
 		/// <summary>
-		/// The ad flow is over; the lottery button of the screen it was on may show again.
+		/// The ad flow is over; the lottery button of the screen it was on shows again when the
+		/// lottery can now be paid and a ball is left to win.
 		/// </summary>
 		public static void BonusButtonAdFinished()
 		{
-			if (ShowButtonLotteryAfterButtonAd != null)
+			if (ShowButtonLotteryAfterButtonAd != null && CanRunLottery())
 			{
 				ShowButtonLotteryAfterButtonAd();
 			}
+		}
+
+		private static bool CanRunLottery()
+		{
+			return GameManager.Instance.CanBuyItemForGems(LotteryCost)
+				&& StoreItemElement.UnlockableItems.Any(item => !item.ExcludeFromLottery);
 		}
 	}
 }

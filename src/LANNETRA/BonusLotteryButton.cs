@@ -37,6 +37,11 @@ namespace LANNETRA
         {
             base.Start();
 
+            if (this.Button != null)
+            {
+                this.Button.onClick.AddListener(this.OnClicked);
+            }
+
             BonusButtonService.ShowButtonLotteryAfterButtonAd += BonusButtonService_ShowButtonLotteryAfterButtonAd;
 
             if (MainMenuController.MenuState == MenuState.Shop)
@@ -71,9 +76,13 @@ namespace LANNETRA
         #region Unity Button
         protected override void OnClicked()
         {
-            // The ball is picked before the gem check; it is null when every lottery ball is
-            // owned, and UnlockItem would then throw.
+            // The ball is picked before the gem check; nothing is bought when every lottery ball
+            // is owned.
             StoreItemElement selectedBallItem = this.SelectRandomBall();
+            if (selectedBallItem == null)
+            {
+                return;
+            }
 
             if (GameManager.Instance.CanBuyItemForGems(this.lotteryCost))
             {

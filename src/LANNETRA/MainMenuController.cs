@@ -20,8 +20,16 @@ namespace LANNETRA
 			get { return MenuState == MenuState.Gameplay; }
 		}
 
+		/// <summary>
+		/// Leaving the debriefing for the start screen loads a fresh level, as a retry does.
+		/// </summary>
 		public void ShowSceneStart()
 		{
+			if (MenuState == MenuState.Debriefing)
+			{
+				GameManager.Instance.LoadGameLevel(true);
+				return;
+			}
 			this.SetState(MenuState.Start);
 		}
 
