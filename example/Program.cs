@@ -142,8 +142,8 @@ public static class Player
         {
             foreach (string message in new[] { "OnCollisionEnter2D", "OnCollisionExit2D" })
             {
-                target.SendMessage(message, new Collision2D(ballCollider), SendMessageOptions.DontRequireReceiver);
-                ball.SendMessage(message, new Collision2D(other), SendMessageOptions.DontRequireReceiver);
+                target.SendMessage(message, new Collision2D(), SendMessageOptions.DontRequireReceiver);
+                ball.SendMessage(message, new Collision2D(), SendMessageOptions.DontRequireReceiver);
             }
         }
         if (other3D != null)

@@ -14,7 +14,7 @@ namespace DG.Tweening
     // Eases not implemented here act as Linear.
     public enum Ease
     {
-        Linear, InQuad, OutQuad, InOutQuad
+        OutQuad
     }
 
     public enum LoopType
@@ -163,10 +163,7 @@ namespace DG.Tweening
         internal override float Duration => duration;
 
         internal static float Evaluate(Ease ease, float p) =>
-            ease == Ease.InQuad ? p * p
-            : ease == Ease.OutQuad ? p * (2f - p)
-            : ease == Ease.InOutQuad ? (p < 0.5f ? 2f * p * p : -1f + (4f - 2f * p) * p)
-            : p;
+            ease == Ease.OutQuad ? p * (2f - p) : p;
     }
 
     // Tweens one value read and written through getter and setter. lerp maps (start, end, eased

@@ -1,5 +1,5 @@
-// Replacement for I2 Localization's Localize component (I2.Loc): it holds a term and writes its
-// translation to the Text on its object. No language data ships, so a term reads as itself; the
+// Replacement for I2 Localization's Localize component, LocalizationManager and parameter source
+// interface (I2.Loc): the component holds a term and writes its translation to the Text on its object. No language data ships, so a term reads as itself; the
 // component's callback runs on the translation, and each {[Name]} parameter is filled from the
 // registered parameter sources.
 using System.Collections.Generic;

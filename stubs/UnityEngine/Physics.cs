@@ -81,15 +81,9 @@ namespace UnityEngine
     {
     }
 
+    // Made by the host when it delivers a collision; the scripts read nothing from it.
     public class Collision2D
     {
-        // Made by the host when it delivers a collision, with the collider met.
-        public Collision2D(Collider2D collider)
-        {
-            this.collider = collider;
-        }
-
-        public Collider2D collider { get; }
     }
 
     public class Collider : Component
