@@ -133,13 +133,7 @@ public class CoreTests : GameTest
         }
         Assert.Equal(new[] { false, true }, offered);
 
-        foreach (StoreItemElement item in StoreItemElement.UnlockableItems.ToArray())
-        {
-            if (!item.ExcludeFromLottery)
-            {
-                item.UnlockItem();
-            }
-        }
+        UnlockEveryLotteryBall();
         for (int round = 0; round < 3; round++)
         {
             BonusButtonService.ChooseBonus();

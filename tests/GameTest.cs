@@ -84,6 +84,14 @@ public abstract class GameTest : IDisposable
         GameManager.Instance.ReportGemChange(gems - GameManager.Instance.GemCount);
     }
 
+    protected static void UnlockEveryLotteryBall()
+    {
+        foreach (StoreItemElement item in StoreItemElement.UnlockableItems.FindAll(item => !item.ExcludeFromLottery))
+        {
+            item.UnlockItem();
+        }
+    }
+
     public void Dispose()
     {
         Application.logMessageReceived -= OnLog;

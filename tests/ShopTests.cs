@@ -90,10 +90,7 @@ public class ShopTests : GameTest
     [Fact]
     public void ALotteryWithNoBallLeftToWinKeepsTheGems()
     {
-        foreach (StoreItemElement item in StoreItemElement.UnlockableItems.Where(item => !item.ExcludeFromLottery).ToArray())
-        {
-            item.UnlockItem();
-        }
+        UnlockEveryLotteryBall();
         SetGems(350);
         OpenShop();
 
