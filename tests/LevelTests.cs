@@ -33,6 +33,12 @@ public class LevelTests : GameTest
 
         Assert.All(pieces, piece => Assert.True(piece == null));
         Assert.Equal(46, root.childCount);
+
+        LevelGeneratorView generator = LevelRoot.Instance.GetComponent<LevelGeneratorView>();
+        generator.enabled = false;
+        generator.enabled = true;
+        Wait(0.1f);
+        Assert.Equal(46, root.childCount);
     }
 
     [Fact]

@@ -52,7 +52,7 @@ public class RoundTests : GameTest
         Assert.True(Ball.transform.position.y > 30f);
         Assert.True(Camera.main.transform.position.y > cameraY + 10f);
         int[] milestones = Object.FindObjectsOfType<MileStoneMarkerComponent>().Select(m => m.Distance).ToArray();
-        Assert.Equal(Enumerable.Range(1, 49).Select(i => i * 50), milestones);
+        Assert.Equal(Enumerable.Range(1, 50).Select(i => i * 50), milestones);
         Assert.Equal(150f, Object.FindObjectsOfType<MileStoneMarkerComponent>()[0].transform.position.y);
         Assert.Equal(new Vector3(0f, 30f), Find("LastRecordMarker").transform.position);
         Assert.Single(Log, line => line == "[Sound] recordmarker");
@@ -196,8 +196,10 @@ public class RoundTests : GameTest
     [Fact]
     public void TheBallPausesResumesResetsHidesAndIsReplaced()
     {
+        Vector3 scale = Ball.transform.localScale;
         Ball.ApplyForce(new Vector3(0f, 100f));
         Wait(0.1f);
+        Ball.ApplyForce(Vector3.zero);
         Vector2 velocity = Ball.Rigidbody2D.velocity;
         Assert.True(velocity.y > 0f);
 
@@ -212,6 +214,8 @@ public class RoundTests : GameTest
         Wait(0.05f);
         Assert.Equal(Ball.StartPosition, Ball.transform.position);
         Assert.Equal(Vector2.zero, Ball.Rigidbody2D.velocity);
+        Wait(0.2f);
+        Assert.Equal(scale, Ball.transform.localScale);
 
         MagnetBallController old = Ball;
         MagnetBallController.ReplaceBallWithPrefab(Find("Canvas").GetComponentsInChildren<StoreItemElement>(true)[1].BallPrefab);
@@ -219,5 +223,22 @@ public class RoundTests : GameTest
         Assert.Same(Ball.transform, Object.FindObjectOfType<StrategyCameraController>().Target);
         Ball.Hide();
         Assert.Null(MagnetBallController.Instance);
+    }
+
+    [Fact]
+    public void ABallWithoutATrailStartsAndResets()
+    {
+        GameObject prefab = Find("Canvas").GetComponentsInChildren<StoreItemElement>(true)[1].BallPrefab;
+        Object.DestroyImmediate(prefab.transform.Find("Trail").gameObject);
+        MagnetBallController.ReplaceBallWithPrefab(prefab);
+        Wait(0.1f);
+        Assert.Null(Ball.TrailRenderer);
+
+        Ball.ApplyForce(new Vector3(0f, 100f));
+        Wait(0.1f);
+        Ball.Reset();
+        Wait(0.05f);
+
+        Assert.Equal(Ball.StartPosition, Ball.transform.position);
     }
 }

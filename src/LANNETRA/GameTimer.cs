@@ -136,13 +136,16 @@ namespace LANNETRA
 		}
 
 		/// <summary>
-		/// Clearing the events drops all subscribers when the singleton is destroyed.
+		/// Clearing the events drops all subscribers when the singleton is destroyed, and the
+		/// destroyed timer stops listening to the menu and the game's start.
 		/// </summary>
 		protected override void HandleDestroy()
 		{
 			OnCountdownStarted = null;
 			OnCountdownWillChange = null;
 			OnTimerEnded = null;
+			NotificationManager.RemoveListener("MainMenuStateChangedEvent", OnMenuStateChangedHandler);
+			GameManager.Instance.OnGameStarted -= HandleOnGameStarted;
 		}
 	}
 }

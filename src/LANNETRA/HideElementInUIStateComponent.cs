@@ -30,6 +30,11 @@ namespace LANNETRA {
 			NotificationManager.AddListener("MainMenuStateChangedEvent", OnMenuStateChangedHandler);
 			OnMenuStateChangedHandler(MainMenuController.MenuState);
 		}
+
+		void OnDestroy()
+		{
+			NotificationManager.RemoveListener("MainMenuStateChangedEvent", OnMenuStateChangedHandler);
+		}
 		
 		protected void OnMenuStateChangedHandler(object stateObject)
 		{

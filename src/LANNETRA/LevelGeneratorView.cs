@@ -66,8 +66,8 @@ namespace LANNETRA
 
         private void OnEnable()
         {
-            // Reuses an existing root so re-enabling does not add a second one. Each enable still
-            // generates another full level.
+            // Reuses an existing root so re-enabling does not add a second one. Each enable clears
+            // the pieces of an earlier enable before generating the level.
             levelRoot = transform.FindChild("__LevelRoot");
             if (levelRoot == null)
             {
@@ -75,6 +75,7 @@ namespace LANNETRA
                 levelRoot.SetParent(transform);
             }
 
+            ClearLevel();
             GenerateLevel(pieceCount);
         }
 

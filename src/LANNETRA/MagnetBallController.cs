@@ -407,6 +407,9 @@ namespace LANNETRA
 		/// </summary>
 		private void ApplyBlink()
 		{
+			// A punch still running is completed first, so the new one starts from the ball's own
+			// scale.
+			this.Transform.DOComplete();
 			this.Transform.DOPunchScale(this.touchScale, this.TimeToFullBlink).SetRelative();
 			this.glowSequence.Restart(true);
 		}
@@ -461,7 +464,10 @@ namespace LANNETRA
 			// ballStartSize is added here and added back in DistanceInLevel, so the two terms
 			// cancel.
 			this.startY = this.StartPosition.y + this.ballStartSize;
-			this.trailTime = this.TrailRenderer.time;
+			if (this.TrailRenderer != null)
+			{
+				this.trailTime = this.TrailRenderer.time;
+			}
 		}
 
 		/// <summary>
@@ -544,7 +550,10 @@ namespace LANNETRA
 				this.myRigidbody.velocity = Vector3.zero;
 				// A zero trail time keeps the jump back to the start from leaving a streak.
 				// ApplyForce restores the stored time.
-				this.TrailRenderer.time = 0;
+				if (this.TrailRenderer != null)
+				{
+					this.TrailRenderer.time = 0;
+				}
 				this.shallReset = false;
 			}
 			this.force = Vector3.zero;
@@ -593,8 +602,9 @@ namespace LANNETRA
 		{
 			if (Instance != null)
 			{
+				// Destroyed before deactivating, whose OnDisable clears Instance.
+				GameObject.DestroyObject(Instance.gameObject);
 				Instance.gameObject.SetActive(false);
-				GameObject.DestroyObject(Instance);
 			}
 			GameObject ballStart = GameObject.FindGameObjectWithTag("BALL_START");
 			// The new ball's OnEnable sets it as Instance.

@@ -34,7 +34,7 @@ namespace LANNETRA
         private void Awake()
         {
             _sprite = GetComponent<SpriteRenderer>();
-            _images = GetComponentsInChildren<Image>();
+            _images = GetComponentsInChildren<Image>(true);
 
             // The listener is added in Awake and removed in OnDestroy, so it also runs while the
             // object is disabled.

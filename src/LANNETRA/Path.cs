@@ -13,9 +13,10 @@ namespace LANNETRA
 			Path.Paths.Add(this.Side, this);
 		}
 
-		private void OnDestroy()
+		private void OnDisable()
 		{
-			// Removes by side, whichever Path instance is stored under it.
+			// Removes by side, whichever Path instance is stored under it, so a re-enable can add
+			// it again.
 			Path.Paths.Remove(this.Side);
 		}
 

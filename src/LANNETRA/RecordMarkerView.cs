@@ -72,7 +72,7 @@ namespace LANNETRA
             recordGroup = _lastRecordMarker.GetComponent<CanvasGroup>();
 
             // spawn milestones
-            for (int i = 1; i < distanceMarkerCount; i++)
+            for (int i = 1; i <= distanceMarkerCount; i++)
             {
                 // Skips milestones within 5% of one spacing from the record, so they do not
                 // overlap the record marker. With spacing 50 and record 100, the milestone at 100

@@ -12,14 +12,14 @@ namespace LANNETRA
 	public class RemoveOnPlatform : MonoBehaviour
 	{
 		/// <summary>
-		/// Runs on every enable, not only the first. DestroyImmediate removes the object at once,
-		/// so nothing after this may touch it.
+		/// Runs on every enable, not only the first. The engine refuses an immediate destroy while
+		/// the object is being activated, so the object goes at the end of the frame.
 		/// </summary>
 		private void OnEnable()
 		{
 			if (PlatformsToRemoveItOn.Contains(Application.platform))
 			{
-				DestroyImmediate(base.gameObject);
+				Destroy(base.gameObject);
 			}
 		}
 

@@ -98,6 +98,8 @@ namespace LANNETRA
             }
             else
             {
+				// Stops a pending delay, so the button does not fade in on another screen.
+				this.transform.DOKill();
 				this.FadeOut(state == MenuState.NotInit, true);
             }
         }

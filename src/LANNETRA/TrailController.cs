@@ -51,9 +51,24 @@ namespace LANNETRA
 			NotificationManager.AddListener("MainMenuStateChangedEvent", OnMenuStateChangedHandler);
 		}
 
+		/// <summary>
+		/// A re-enable registers again what OnDisable released; the first enable leaves it to Start.
+		/// </summary>
+		private void OnEnable()
+		{
+			if (_trail != null)
+			{
+				RegisterCollisionEvents();
+			}
+		}
+
 		private void OnDisable()
 		{
-			UnregisterCollisionEvents();
+			// A component removed by Start for lack of a target has nothing registered.
+			if (_target != null)
+			{
+				UnregisterCollisionEvents();
+			}
 		}
 
 		private void RegisterCollisionEvents()
@@ -185,9 +200,10 @@ namespace LANNETRA
 			}
 			else if (menuState == MenuState.Gameplay)
 			{
-				// Entering gameplay hides the trail again and seeds the list with the ball's
-				// current position.
+				// Entering gameplay hides the trail again and seeds the emptied list with the
+				// ball's current position.
 				_trail.time = 0;
+				_previousPositions.Clear();
 				_previousPositions.Add(new TimedPosition
 				{
 					Position = _target.position,
