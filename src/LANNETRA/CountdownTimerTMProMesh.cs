@@ -150,7 +150,7 @@ namespace LANNETRA
             GameManager.Instance.OnGameStarted += OnGameStart;
             GameTimer.Instance.OnCountdownWillChange += TimerChange;
             GameTimer.Instance.OnTimerEnded += OnTimerEnd;
-            NotificationManager.AddListener("MainMenuStateChangedEvent", OnMenuStateChangedHandler);
+            NotificationManager.AddListener(Notifications.MainMenuStateChangedEvent, OnMenuStateChangedHandler);
         }
 
         private void OnGameStart()
@@ -175,7 +175,7 @@ namespace LANNETRA
 
         void OnDestroy()
         {
-            NotificationManager.RemoveListener("MainMenuStateChangedEvent", OnMenuStateChangedHandler);
+            NotificationManager.RemoveListener(Notifications.MainMenuStateChangedEvent, OnMenuStateChangedHandler);
         }
 
         void Update()

@@ -34,7 +34,7 @@ namespace LANNETRA
 
 			// The inspector value is on a 0 to 255 scale; 80 becomes about 0.31 as alpha.
 			targetTransparencyFloat = targetTransparency / 255f;
-			NotificationManager.AddListener("MainMenuStateChangedEvent", OnMenuStateChangedHandler);
+			NotificationManager.AddListener(Notifications.MainMenuStateChangedEvent, OnMenuStateChangedHandler);
 		}
 
 		public void OnMenuStateChangedHandler(object stateObject)
@@ -50,7 +50,7 @@ namespace LANNETRA
 
 		private void OnDestroy()
 		{
-			NotificationManager.RemoveListener("MainMenuStateChangedEvent", OnMenuStateChangedHandler);
+			NotificationManager.RemoveListener(Notifications.MainMenuStateChangedEvent, OnMenuStateChangedHandler);
 		}
 	}
 }

@@ -33,7 +33,7 @@ namespace LANNETRA
 			StartCoroutine(this.UpdateChildrens());
 			// Registered once here and removed only in OnDestroy, so state changes still fade
 			// while the component is disabled.
-			NotificationManager.AddListener("MainMenuStateChangedEvent", OnMenuStateChangedHandler);
+			NotificationManager.AddListener(Notifications.MainMenuStateChangedEvent, OnMenuStateChangedHandler);
 		}
 
 		private void OnEnable()
@@ -50,7 +50,7 @@ namespace LANNETRA
 
 		void OnDestroy()
 		{
-			NotificationManager.RemoveListener("MainMenuStateChangedEvent", OnMenuStateChangedHandler);
+			NotificationManager.RemoveListener(Notifications.MainMenuStateChangedEvent, OnMenuStateChangedHandler);
 		}
 
 		void OnMenuStateChangedHandler(object stateObject)

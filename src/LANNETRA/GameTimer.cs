@@ -57,7 +57,7 @@ namespace LANNETRA
 			remainingTime = totalGameTime;
 
 			GameManager.Instance.OnGameStarted += HandleOnGameStarted;
-			NotificationManager.AddListener("MainMenuStateChangedEvent", OnMenuStateChangedHandler);
+			NotificationManager.AddListener(Notifications.MainMenuStateChangedEvent, OnMenuStateChangedHandler);
 
 			// Applies the initial state as if a menu change had arrived.
 			OnMenuStateChangedHandler(MenuState.NotInit);
@@ -144,7 +144,7 @@ namespace LANNETRA
 			OnCountdownStarted = null;
 			OnCountdownWillChange = null;
 			OnTimerEnded = null;
-			NotificationManager.RemoveListener("MainMenuStateChangedEvent", OnMenuStateChangedHandler);
+			NotificationManager.RemoveListener(Notifications.MainMenuStateChangedEvent, OnMenuStateChangedHandler);
 			GameManager.Instance.OnGameStarted -= HandleOnGameStarted;
 		}
 	}

@@ -60,7 +60,7 @@ namespace LANNETRA {
             unityTextMesh = GetComponent<Text>();
 			canvasGroup = GetComponent<CanvasGroup>();
             gemImage = GetComponentInChildren<Image>();
-			NotificationManager.AddListener("MainMenuStateChangedEvent", OnMenuStateChangedHandler);
+			NotificationManager.AddListener(Notifications.MainMenuStateChangedEvent, OnMenuStateChangedHandler);
 			GameManager.Instance.OnGemsChanged += OnChangeGemCount;
 			GameManager.Instance.OnGameStarted += OnGameStart;
 			// NotificationManager boxes the state as an int; passing the enum directly would make
@@ -87,7 +87,7 @@ namespace LANNETRA {
 			base.HandleDestroy();
 			GameManager.Instance.OnGemsChanged -= OnChangeGemCount;
 			GameManager.Instance.OnGameStarted -= OnGameStart;
-			NotificationManager.RemoveListener("MainMenuStateChangedEvent", OnMenuStateChangedHandler);
+			NotificationManager.RemoveListener(Notifications.MainMenuStateChangedEvent, OnMenuStateChangedHandler);
 		}
 
 		void OnChangeGemCount(int gemChange)

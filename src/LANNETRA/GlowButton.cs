@@ -39,7 +39,7 @@ namespace LANNETRA
         {
             this.Button = this.GetComponent<Button>();
 
-            NotificationManager.AddListener("MainMenuStateChangedEvent", this.OnMenuStateChangedHandler);
+            NotificationManager.AddListener(Notifications.MainMenuStateChangedEvent, this.OnMenuStateChangedHandler);
 
             // NOTE: We show the button with sequence, we should manage buttons begavior here
             this.OnMenuStateChangedHandler(MenuState.NotInit);
@@ -47,7 +47,7 @@ namespace LANNETRA
 
         protected virtual void OnDestroy()
         {
-            NotificationManager.RemoveListener("MainMenuStateChangedEvent", this.OnMenuStateChangedHandler);
+            NotificationManager.RemoveListener(Notifications.MainMenuStateChangedEvent, this.OnMenuStateChangedHandler);
         }
         #endregion
 

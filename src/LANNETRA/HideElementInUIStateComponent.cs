@@ -27,13 +27,13 @@ namespace LANNETRA {
 		/// </summary>
 		void Start () {
 			canvasGroup = GetComponent<CanvasGroup>();
-			NotificationManager.AddListener("MainMenuStateChangedEvent", OnMenuStateChangedHandler);
+			NotificationManager.AddListener(Notifications.MainMenuStateChangedEvent, OnMenuStateChangedHandler);
 			OnMenuStateChangedHandler(MainMenuController.MenuState);
 		}
 
 		void OnDestroy()
 		{
-			NotificationManager.RemoveListener("MainMenuStateChangedEvent", OnMenuStateChangedHandler);
+			NotificationManager.RemoveListener(Notifications.MainMenuStateChangedEvent, OnMenuStateChangedHandler);
 		}
 		
 		protected void OnMenuStateChangedHandler(object stateObject)

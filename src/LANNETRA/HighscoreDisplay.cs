@@ -42,7 +42,7 @@ namespace LANNETRA {
             highscoreCanvasGroup = GetComponent<CanvasGroup>();
             highscoreButton = GetComponent<Button>();
 
-            NotificationManager.AddListener("MainMenuStateChangedEvent", OnMenuStateChangedHandler);
+            NotificationManager.AddListener(Notifications.MainMenuStateChangedEvent, OnMenuStateChangedHandler);
             OnMenuStateChangedHandler(MainMenuController.MenuState);
 
             SocialService.RecordsUpdated += SocialService_RecordsUpdated;
@@ -58,7 +58,7 @@ namespace LANNETRA {
 
         private void OnDestroy()
         {
-            NotificationManager.RemoveListener("MainMenuStateChangedEvent", OnMenuStateChangedHandler);
+            NotificationManager.RemoveListener(Notifications.MainMenuStateChangedEvent, OnMenuStateChangedHandler);
             SocialService.RecordsUpdated -= SocialService_RecordsUpdated;
         }
 

@@ -13,7 +13,7 @@ namespace LANNETRA
 	{
 		private void Awake()
 		{
-			NotificationManager.AddListener("MainMenuStateChangedEvent", new Action<object>(this.OnMenuStateChanged));
+			NotificationManager.AddListener(Notifications.MainMenuStateChangedEvent, new Action<object>(this.OnMenuStateChanged));
 		}
 
 		private void OnMenuStateChanged(object newState)
@@ -36,7 +36,7 @@ namespace LANNETRA
 		private void OnDestroy()
 		{
 			// Unregisters so the manager no longer calls back into a destroyed object.
-			NotificationManager.RemoveListener("MainMenuStateChangedEvent", new Action<object>(this.OnMenuStateChanged));
+			NotificationManager.RemoveListener(Notifications.MainMenuStateChangedEvent, new Action<object>(this.OnMenuStateChanged));
 		}
 
 		[Tooltip("Menu states entering which this game object shall be removed at start")]

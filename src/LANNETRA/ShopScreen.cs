@@ -121,7 +121,7 @@ namespace LANNETRA
 				}
 			}
 		
-			NotificationManager.AddListener("MainMenuStateChangedEvent", this.OnMenuStateChangedHandler);
+			NotificationManager.AddListener(Notifications.MainMenuStateChangedEvent, this.OnMenuStateChangedHandler);
 
 			// Applies the initial state without waiting for an event: the screen is hidden at once
 			// and the list scrolls back to the top.
@@ -179,7 +179,7 @@ namespace LANNETRA
 
 		protected void OnDestroy()
 		{
-			NotificationManager.RemoveListener("MainMenuStateChangedEvent", this.OnMenuStateChangedHandler);
+			NotificationManager.RemoveListener(Notifications.MainMenuStateChangedEvent, this.OnMenuStateChangedHandler);
 		}
 
 		protected void OnMenuStateChangedHandler(object stateObject)

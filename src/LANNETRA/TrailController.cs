@@ -48,7 +48,7 @@ namespace LANNETRA
 			}
 
 			RegisterCollisionEvents();
-			NotificationManager.AddListener("MainMenuStateChangedEvent", OnMenuStateChangedHandler);
+			NotificationManager.AddListener(Notifications.MainMenuStateChangedEvent, OnMenuStateChangedHandler);
 		}
 
 		/// <summary>
@@ -218,7 +218,7 @@ namespace LANNETRA
 		private void OnDestroy()
 		{
 			base.OnDestroy();
-			NotificationManager.RemoveListener("MainMenuStateChangedEvent", OnMenuStateChangedHandler);
+			NotificationManager.RemoveListener(Notifications.MainMenuStateChangedEvent, OnMenuStateChangedHandler);
 		}
 
 		#region Private
