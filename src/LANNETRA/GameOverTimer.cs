@@ -8,7 +8,7 @@ namespace LANNETRA
 		#region Unity functions
 
 		private void Start() {
-		    Singleton<GameTimer>.Instance.OnTimerEnded += this.OnGameOver;
+		    GameTimer.Instance.OnTimerEnded += this.OnGameOver;
 		}
 
 		#endregion

@@ -8,7 +8,7 @@ using Welsaro.Core;
 namespace LANNETRA {
 
 	[RequireComponent(typeof(CanvasGroup))]
-	public class GemCounter : Welsaro.Core.Singleton<GemCounter> {
+	public class GemCounter : Singleton<GemCounter> {
 
 		private TextMeshProUGUI textMesh;
 		private Text unityTextMesh;

@@ -1,3 +1,4 @@
+using System.Linq;
 using Welsaro.Core;
 using DG.Tweening;
 using UnityEngine;
@@ -66,7 +67,7 @@ namespace LANNETRA {
             var menuState = (MenuState)(int)stateObject;
             // Setup runs only when entering an active state, so moving between active states keeps
             // the current swap cycle.
-            if (System.Linq.Enumerable.Contains(activeStates, menuState)) {
+            if (activeStates.Contains(menuState)) {
                 if (!active) {
                     EnableHighscoreButton();
                     active = true;

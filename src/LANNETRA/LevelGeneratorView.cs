@@ -101,7 +101,7 @@ namespace LANNETRA
         {
             // The start piece sits at its prefab position and adds nothing to yPos, so the first
             // generated piece also starts at Y 0.
-            GameObject piece = Instantiate(startPiece) as GameObject;
+            GameObject piece = Instantiate(startPiece);
             piece.transform.SetParent(levelRoot, true);
 
             this.pieces.Add(piece);

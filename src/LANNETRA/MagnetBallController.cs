@@ -514,7 +514,7 @@ namespace LANNETRA
 			}
 			// This only runs once the timer is under 1 and the body is awake. Pause sets the
 			// paused flag, so later steps return above and ReportGameOver is called once per stop.
-			if (this.reportGameOverOnStop && Singleton<GameTimer>.Instance.RemainingTime < 1 && !this.myRigidbody.IsSleeping())
+			if (this.reportGameOverOnStop && GameTimer.Instance.RemainingTime < 1 && !this.myRigidbody.IsSleeping())
 			{
 				if (this.myRigidbody.velocity.magnitude <= this.minimumVelocityToMove)
 				{

@@ -57,12 +57,12 @@ namespace LANNETRA
 
             // Applies the current menu state right away, because the notification may have fired
             // before this listener existed.
-            if (Singleton<MainMenuController>.Instance.IsStartscreen)
+            if (MainMenuController.Instance.IsStartscreen)
             {
                 OnMenuStateChangedHandler(MenuState.Start);
             }
 
-            if (Singleton<MainMenuController>.Instance.IsGameplay)
+            if (MainMenuController.Instance.IsGameplay)
             {
                 OnMenuStateChangedHandler(MenuState.Gameplay);
             }

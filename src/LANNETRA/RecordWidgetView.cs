@@ -24,12 +24,12 @@ namespace LANNETRA
 			NotificationManager.AddListener(Notifications.MainMenuStateChangedEvent, OnMenuStateChangedHandler);
 
             // Syncs with whichever state was already active at Init.
-            if (Singleton<MainMenuController>.Instance.IsStartscreen)
+            if (MainMenuController.Instance.IsStartscreen)
             {
                 OnMenuStateChangedHandler(MenuState.Start);
             }
 
-            if (Singleton<MainMenuController>.Instance.IsGameplay)
+            if (MainMenuController.Instance.IsGameplay)
             {
                 OnMenuStateChangedHandler(MenuState.Gameplay);
             }

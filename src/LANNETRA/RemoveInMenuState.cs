@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using Welsaro.Core;
 using UnityEngine;
@@ -13,7 +12,7 @@ namespace LANNETRA
 	{
 		private void Awake()
 		{
-			NotificationManager.AddListener(Notifications.MainMenuStateChangedEvent, new Action<object>(this.OnMenuStateChanged));
+			NotificationManager.AddListener(Notifications.MainMenuStateChangedEvent, this.OnMenuStateChanged);
 		}
 
 		private void OnMenuStateChanged(object newState)
@@ -36,7 +35,7 @@ namespace LANNETRA
 		private void OnDestroy()
 		{
 			// Unregisters so the manager no longer calls back into a destroyed object.
-			NotificationManager.RemoveListener(Notifications.MainMenuStateChangedEvent, new Action<object>(this.OnMenuStateChanged));
+			NotificationManager.RemoveListener(Notifications.MainMenuStateChangedEvent, this.OnMenuStateChanged);
 		}
 
 		[Tooltip("Menu states entering which this game object shall be removed at start")]

@@ -61,7 +61,7 @@ namespace LANNETRA
 		// Set the position at which the camera is looking at
 		protected override void UpdateCameraPosition(bool instant)
 		{
-            if (!Singleton<GameTimer>.Instance.TimerStarted && Singleton<GameTimer>.Instance.RemainingTime > 0)
+            if (!GameTimer.Instance.TimerStarted && GameTimer.Instance.RemainingTime > 0)
             {
                 // Position the start anchor point and the BottomBar anchor point together
                 if (Camera.main == null)
