@@ -51,8 +51,8 @@ public class CombineChildren : MonoBehaviour
 		}
 		foreach (DictionaryEntry item in hashtable)
 		{
-			ArrayList arrayList2 = (ArrayList)item.Value;
-			MeshCombineUtility.MeshInstance[] combines = (MeshCombineUtility.MeshInstance[])arrayList2.ToArray(typeof(MeshCombineUtility.MeshInstance));
+			ArrayList materialInstances = (ArrayList)item.Value;
+			MeshCombineUtility.MeshInstance[] combines = (MeshCombineUtility.MeshInstance[])materialInstances.ToArray(typeof(MeshCombineUtility.MeshInstance));
 			// A single material puts the merged mesh on this object. Otherwise each material gets
 			// a "Combined mesh" child with an identity local transform, which matches the local
 			// space used above.
@@ -60,29 +60,29 @@ public class CombineChildren : MonoBehaviour
 			{
 				if (GetComponent(typeof(MeshFilter)) == null)
 				{
-					base.gameObject.AddComponent(typeof(MeshFilter));
+					gameObject.AddComponent(typeof(MeshFilter));
 				}
 				if (!GetComponent("MeshRenderer"))
 				{
-					base.gameObject.AddComponent<MeshRenderer>();
+					gameObject.AddComponent<MeshRenderer>();
 				}
-				MeshFilter meshFilter2 = (MeshFilter)GetComponent(typeof(MeshFilter));
-				meshFilter2.mesh = MeshCombineUtility.Combine(combines, generateTriangleStrips);
+				MeshFilter ownMeshFilter = (MeshFilter)GetComponent(typeof(MeshFilter));
+				ownMeshFilter.mesh = MeshCombineUtility.Combine(combines, generateTriangleStrips);
 				GetComponent<Renderer>().material = (Material)item.Key;
 				GetComponent<Renderer>().enabled = true;
 			}
 			else
 			{
-				GameObject gameObject = new GameObject("Combined mesh");
-				gameObject.transform.parent = transform;
-				gameObject.transform.localScale = Vector3.one;
-				gameObject.transform.localRotation = Quaternion.identity;
-				gameObject.transform.localPosition = Vector3.zero;
-				gameObject.AddComponent(typeof(MeshFilter));
-				gameObject.AddComponent<MeshRenderer>();
-				gameObject.GetComponent<Renderer>().material = (Material)item.Key;
-				MeshFilter meshFilter3 = (MeshFilter)gameObject.GetComponent(typeof(MeshFilter));
-				meshFilter3.mesh = MeshCombineUtility.Combine(combines, generateTriangleStrips);
+				GameObject combinedMesh = new GameObject("Combined mesh");
+				combinedMesh.transform.parent = transform;
+				combinedMesh.transform.localScale = Vector3.one;
+				combinedMesh.transform.localRotation = Quaternion.identity;
+				combinedMesh.transform.localPosition = Vector3.zero;
+				combinedMesh.AddComponent(typeof(MeshFilter));
+				combinedMesh.AddComponent<MeshRenderer>();
+				combinedMesh.GetComponent<Renderer>().material = (Material)item.Key;
+				MeshFilter combinedMeshFilter = (MeshFilter)combinedMesh.GetComponent(typeof(MeshFilter));
+				combinedMeshFilter.mesh = MeshCombineUtility.Combine(combines, generateTriangleStrips);
 			}
 		}
 	}

@@ -9,14 +9,14 @@ public class TelbetorPromo
         /// Invoked by message name, hence private; bool.Parse throws unless the text is "true" or
         /// "false" in any case.
         /// </summary>
-        private void InterstitielDidLoad(string hasVideo)
+        private void InterstitielDidLoad(string hasVideoText)
         {
-            bool hasVideo2 = bool.Parse(hasVideo);
+            bool hasVideo = bool.Parse(hasVideoText);
             // Raising an event with no subscribers would throw, so each relay checks for null
             // first.
             if (TelbetorPromo.InterstitialDidLoad != null)
             {
-                TelbetorPromo.InterstitialDidLoad(hasVideo2);
+                TelbetorPromo.InterstitialDidLoad(hasVideo);
             }
         }
 
@@ -28,12 +28,12 @@ public class TelbetorPromo
             }
         }
 
-        private void InterstitialDidClose(string hasVideo)
+        private void InterstitialDidClose(string hasVideoText)
         {
-            bool hasVideo2 = bool.Parse(hasVideo);
+            bool hasVideo = bool.Parse(hasVideoText);
             if (TelbetorPromo.InterstitialDidClose != null)
             {
-                TelbetorPromo.InterstitialDidClose(hasVideo2);
+                TelbetorPromo.InterstitialDidClose(hasVideo);
             }
         }
 

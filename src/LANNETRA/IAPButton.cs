@@ -75,9 +75,9 @@ namespace LANNETRA
         /// <summary>
         /// A failed init keeps the handler subscribed, waiting for another attempt.
         /// </summary>
-        private void IAPService_ServiceInitialized(bool obj)
+        private void IAPService_ServiceInitialized(bool success)
         {
-            if(obj)
+            if(success)
             {
                 IAPService.ServiceInitialized -= this.IAPService_ServiceInitialized;
 
@@ -89,9 +89,9 @@ namespace LANNETRA
             }
         }
 
-        private void IAPService_PurchasesRestored(bool obj)
+        private void IAPService_PurchasesRestored(bool success)
         {
-            if(obj)
+            if(success)
             {
                 IAPService.PurchasesRestored -= IAPService_PurchasesRestored;
                 // Animated fade-out when a restore succeeds.

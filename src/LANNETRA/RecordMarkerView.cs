@@ -125,8 +125,6 @@ namespace LANNETRA
                     SetupDistance();
                 }
 
-                int distanceTravelled = Mathf.Max(0, MagnetBallController.Instance.DistanceInLevel);
-
                 if (MagnetBallController.Instance.Paused)
                 {
                     return;
@@ -134,9 +132,9 @@ namespace LANNETRA
             }
         }
 
-        private void OnMenuStateChangedHandler(object obj)
+        private void OnMenuStateChangedHandler(object stateObject)
         {
-            MenuState menuState = (MenuState) (int) obj;
+            MenuState menuState = (MenuState) (int) stateObject;
 
             if (menuState == MenuState.Gameplay || menuState == MenuState.Start)
             {

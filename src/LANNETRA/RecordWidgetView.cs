@@ -59,9 +59,9 @@ namespace LANNETRA
             recordText.text = string.Format(CultureInfo.InvariantCulture,"BEST: <b>{0} M</b>", SocialService.CurrentUserRecord);
         }
 
-        private void OnMenuStateChangedHandler(object obj)
+        private void OnMenuStateChangedHandler(object stateObject)
         {
-            MenuState menuState = (MenuState) (int) obj;
+            MenuState menuState = (MenuState) (int) stateObject;
             Debug.LogWarning("Menu state changed on RecordWidgetView to " + menuState);
 
             if (menuState == MenuState.Start)

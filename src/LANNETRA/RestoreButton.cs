@@ -100,9 +100,9 @@ namespace LANNETRA
         /// <summary>
         /// Unsubscribes only on success, so a failed init can still report later.
         /// </summary>
-        private void IAPService_ServiceInitialized(bool obj)
+        private void IAPService_ServiceInitialized(bool success)
         {
-            if(obj)
+            if(success)
             {
                 IAPService.ServiceInitialized -= this.IAPService_ServiceInitialized;
 
@@ -115,9 +115,9 @@ namespace LANNETRA
             }
         }
 
-        private void IAPService_PurchasesRestored(bool obj)
+        private void IAPService_PurchasesRestored(bool success)
         {
-            if(obj)
+            if(success)
             {
                 IAPService.PurchasesRestored -= IAPService_PurchasesRestored;
                 // A successful restore means ads are removed, so the button fades away.
