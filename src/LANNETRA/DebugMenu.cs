@@ -13,7 +13,7 @@ namespace LANNETRA
 		/// </summary>
 		private void Awake()
 		{
-			DestroyImmediate(base.gameObject);
+			DestroyImmediate(gameObject);
 		}
 
 		public Text TitleText;

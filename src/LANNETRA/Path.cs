@@ -10,32 +10,32 @@ namespace LANNETRA
 		{
 			// Only one Path per side may be registered. Dictionary.Add throws ArgumentException
 			// for a side that is already present.
-			Path.Paths.Add(this.Side, this);
+			Paths.Add(this.Side, this);
 		}
 
 		private void OnDisable()
 		{
 			// Removes by side, whichever Path instance is stored under it, so a re-enable can add
 			// it again.
-			Path.Paths.Remove(this.Side);
+			Paths.Remove(this.Side);
 		}
 
 		private void OnDrawGizmosSelected()
 		{
-			if (base.enabled)
+			if (this.enabled)
 			{
 				Gizmos.color = this.PathColor;
-				Gizmos.DrawLine(base.transform.position, this.TargetPoint);
+				Gizmos.DrawLine(this.transform.position, this.TargetPoint);
 			}
 		}
 
 		/// <summary>
 		/// Logs an error and returns null when no path is registered for the side.
 		/// </summary>
-		public static Path GetPath(Path.PathSide side)
+		public static Path GetPath(PathSide side)
 		{
 			Path result;
-			if (Path.Paths.TryGetValue(side, out result))
+			if (Paths.TryGetValue(side, out result))
 			{
 				return result;
 			}
@@ -46,9 +46,9 @@ namespace LANNETRA
 		/// <summary>
 		/// Static, so entries outlast scene loads until their Path is destroyed.
 		/// </summary>
-		public static Dictionary<Path.PathSide, Path> Paths = new Dictionary<Path.PathSide, Path>();
+		public static Dictionary<PathSide, Path> Paths = new Dictionary<PathSide, Path>();
 
-		public Path.PathSide Side;
+		public PathSide Side;
 
 		public Vector3 TargetPoint;
 

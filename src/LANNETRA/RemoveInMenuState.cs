@@ -26,7 +26,7 @@ namespace LANNETRA
 				{
 					// Destroy takes effect at the end of the frame. The break stops the loop after
 					// the first match.
-					UnityEngine.Object.Destroy(base.gameObject);
+					Destroy(this.gameObject);
 					break;
 				}
 			}

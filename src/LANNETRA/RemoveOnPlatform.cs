@@ -19,7 +19,7 @@ namespace LANNETRA
 		{
 			if (PlatformsToRemoveItOn.Contains(Application.platform))
 			{
-				Destroy(base.gameObject);
+				Destroy(gameObject);
 			}
 		}
 
